@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum AISide
+{
+    Neutral,
+    Blue,
+    Green,
+    Red
+
+}
