@@ -80,7 +80,8 @@ public class Host
 	void Act(int n, string value)
 	{
 		GUI.HostAct(n, value);
-		Frames(1);
+		Frames(2); // the frame it acts in, and one that draws what follows
+
 	}
 
 	public void Show()

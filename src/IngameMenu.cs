@@ -603,7 +603,7 @@ public class IngameMenu : MonoBehaviour {
         if (MusicPlayer.MusicEnabled) {
             GUILayout.BeginHorizontal();
             GUILayout.Label("Music volume");
-            AudioListener.volume = GUILayout.HorizontalSlider(AudioListener.volume, 0, 1);
+            MusicPlayer.MusicVolume = GUILayout.HorizontalSlider(MusicPlayer.MusicVolume, 0, 1);
             GUILayout.EndHorizontal();
         }
 

@@ -28,6 +28,11 @@ namespace UnityEngine
 		/// <summary>Forgets every object and setting of a former run (a new player).</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in scene)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			scene.Clear(); pendingAwake.Clear(); toDestroy.Clear();
 			pendingLevel = -1; QuitRequested = false; AssetMode = false; deferAwake = false;
 			Time.Reset(); Input.Reset(); GUI.Reset(); Screen.Reset(); PlayerPrefs.Reset(); Physics.Reset();

@@ -1,0 +1,43 @@
+// Test helper: one run of the host, as the start command makes it, with its own prefs file and a fixed seed.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Game : IDisposable
+{
+	readonly StringWriter output = new StringWriter();
+	public readonly string Prefs;
+	public Host Host;
+
+	public Game(string prefs = null, bool web = false)
+	{
+		Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "sc-test-" + Guid.NewGuid().ToString("N") + ".prefs");
+		Host = new Host(output, Prefs, web, 7);
+	}
+
+	/// <summary>Runs the commands; returns what they printed.</summary>
+	public string Do(params string[] commands)
+	{
+		output.GetStringBuilder().Clear();
+		foreach (string c in commands) Host.Execute(c);
+		return output.ToString();
+	}
+
+	public string Screen() { return Do("show"); }
+
+	/// <summary>Quits (saves the prefs) and starts the game again on the same prefs.</summary>
+	public Game Restart()
+	{
+		Host.Close();
+		return new Game(Prefs);
+	}
+
+	public static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+	public static T[] FindAll<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+
+	public void Dispose() { File.Delete(Prefs); }
+}
