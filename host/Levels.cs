@@ -118,10 +118,13 @@ public static class Levels
 	{
 		GameObject go = New(name, parent, local);
 		go.tag = "Ship";
-		Body(go, false);
+		Rigidbody body = Body(go, false);
+		body.drag = 0.5f;
+		body.angularDrag = 3;
 		Damage(go, player ? 200 : 100);
-		Sphere(go, 3, false);
+		Sphere(go, 5, false);
 		Ship s = go.AddComponent<Ship>();
+		s.RotationStrength = new Vector3(200, 200, 200);
 		s.ThrustEffect = Particles(go, "ThrustEffect");
 		s.GunAudioSource = go.AddComponent<AudioSource>();
 		s.Hit = go.AddComponent<AudioSource>();

@@ -41,3 +41,32 @@ public class Game : IDisposable
 
 	public void Dispose() { File.Delete(Prefs); }
 }
+
+/// <summary>Shortcuts into the mission level, as the host builds it.</summary>
+public static class Mission
+{
+	public static Game Start()
+	{
+		Game g = new Game();
+		g.Do("click Start new game", "frames 2");
+		return g;
+	}
+
+	public static Ship Player { get { return ShipController.Instance.MyShip; } }
+
+	/// <summary>An enemy drone taken out of its AI's hands, standing still at a point.</summary>
+	public static Ship StillDrone(Vector3 position, int index = 0)
+	{
+		AIController ai = Game.FindAll<AIController>()[index];
+		ai.enabled = false;
+		ai.MyShip.MoveControl = Vector3.zero;
+		ai.MyShip.MyBody.velocity = Vector3.zero;
+		ai.MyShip.MyTrans.position = position;
+		return ai.MyShip;
+	}
+
+	public static Vector3 Ahead(float distance) { return Player.MyTrans.position + Player.MyTrans.forward * distance; }
+
+	/// <summary>Clicks Mouse0 once (the first click locks the cursor), so that the fire button works.</summary>
+	public static void UnlockFire(Game g) { g.Do("press Mouse0", "frames 2"); }
+}
