@@ -1,0 +1,196 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MissionTests
+{
+	static int Count<T>(System.Func<T, bool> where) where T : Object { return Game.FindAll<T>().Count(where); }
+
+	[Fact]
+	public void TheLevelIsGeneratedWithDepositsBasesDronesAndMotherships()
+	{
+		using (Game g = Mission.Start())
+		{
+			TerrainData data = Game.Find<Terrain>().terrainData;
+			float[,] h = data.GetHeights(0, 0, data.heightmapWidth, data.heightmapHeight);
+			Assert.True(h.Cast<float>().Max() - h.Cast<float>().Min() > 0.1f);
+			float[,,] a = data.GetAlphamaps(0, 0, data.alphamapWidth, data.alphamapHeight);
+			for (int layer = 2; layer < 4; layer++)
+				Assert.Contains(Enumerable.Range(0, 512 * 512), i => a[i / 512, i % 512, layer] > 0.5f);
+			int bases = Count<EnemyBase>(b => true);
+			Assert.InRange(bases, LevelGenerator.Settings.minBases, LevelGenerator.Settings.maxBases);
+			Assert.True(Count<AIController>(ai => ai.MyBase == null || ai.MyBase is MotherShip) >= LevelGenerator.Settings.minEnemies);
+			Assert.True(Count<MotherShip>(m => !m.IsPCShip && m.MySide == AISide.Red) <= 2);
+			HUDRadar.RadarRangeType = 3;
+			Mission.Player.MyTrans.position = Game.FindAll<EnemyBase>()[0].MyTrans.position + new Vector3(0, 60, 300);
+			string screen = g.Do("frames 2", "show");
+			Assert.Contains("label: B", screen);
+			Assert.Contains("label: MS", screen);
+			Assert.Contains("label: F", screen);
+			Assert.Contains("Actor Base(Clone) Side Red", g.Do("press Space"));
+		}
+	}
+
+	[Fact]
+	public void TheDroneFliesWhereTheKeysAndMouseSendItAndHovers()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			Vector3 start = me.MyTrans.position, forward = me.MyTrans.forward;
+			g.Do("hold W", "frames 100", "release W");
+			Assert.True(Vector3.Dot(me.MyTrans.position - start, forward) > 20);
+			float speed = me.CurrentSpeed.z;
+			g.Do("hold Space", "frames 25", "release Space");
+			Assert.True(me.CurrentSpeed.z < speed * 0.8f);
+			Assert.Equal(me.MyTrans.position, Camera.main.transform.position);
+			g.Do("hold R", "frames 300", "release R", "frames 100");
+			Assert.InRange(me.TerrainDistance, 10, 150);
+			float yaw = me.MyTrans.eulerAngles.y;
+			Mission.UnlockFire(g);
+			Assert.True(Screen.lockCursor);
+			g.Do("mouse 0.5 0", "frames 20");
+			Assert.True(System.Math.Abs((me.MyTrans.eulerAngles.y - yaw + 540) % 360 - 180) > 3);
+		}
+	}
+
+	static int ActiveShots() { return Count<Gunshot>(s => s.Shooter == Mission.Player); }
+
+	[Fact]
+	public void TheBlasterFiresMoreShotsAtHigherLevelsAndUsesCharge()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			Mission.UnlockFire(g);
+			g.Do("press Mouse0", "frames 1");
+			Assert.Equal(1, ActiveShots());
+			Assert.Equal(998, me.PrimaryWeaponCharge);
+			Assert.Equal("998", Game.Find<WeaponIcon>().text.text);
+			me.Upgrades["Ship_Blaster"] = 4;
+			g.Do("frames 20", "press Mouse0", "frames 1");
+			Assert.Equal(5, ActiveShots());
+			Assert.Equal(994, me.PrimaryWeaponCharge);
+			g.Do("frames 60");
+			Assert.Equal(995, me.PrimaryWeaponCharge);
+		}
+	}
+
+	[Fact]
+	public void TheMiningLaserMinesOreFromADeposit()
+	{
+		using (Game g = Mission.Start())
+		{
+			Terrain terrain = Game.Find<Terrain>();
+			float[,,] a = terrain.terrainData.GetAlphamaps(0, 0, 512, 512);
+			int cell = Enumerable.Range(0, 512 * 512).First(i => a[i / 512, i % 512, 2] > 0.99f);
+			Vector3 spot = new Vector3((cell % 512 + 0.5f) * 8000 / 512f, 1000, (cell / 512 + 0.5f) * 8000 / 512f);
+			RaycastHit ground;
+			Physics.Raycast(spot, Vector3.down, out ground, 2000);
+			Ship me = Mission.Player;
+			me.FlightStabilizer = false;
+			me.MyTrans.position = ground.point + new Vector3(0, 30, 0);
+			me.MyTrans.rotation = Quaternion.Euler(90, 0, 0);
+			Mission.UnlockFire(g);
+			g.Do("press Alpha1");
+			g.Do("frames 1");
+			Assert.Equal(Ship.PrimaryWeaponType.MiningLaser, me.PrimaryWeapon);
+			g.Do("hold Mouse0", "frames 800", "release Mouse0");
+			Assert.True(me.Inventory["Ore"] > 0 || Count<Pickup>(p => p.PickupID == "Ore") > 0);
+			Assert.Equal(0, terrain.terrainData.GetAlphamaps(cell % 512, cell / 512, 1, 1)[0, 0, 2]);
+		}
+	}
+
+	[Fact]
+	public void AHomingMissileFollowsItsTargetAndKillsIt()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			Ship first = Mission.StillDrone(Mission.Ahead(80) + me.MyTrans.right * 20, 0);
+			Mission.UnlockFire(g);
+			g.Do("press Alpha2", "frames 2");
+			Assert.Equal(first.MyTrans, me.primaryTarget);
+			Ship second = Mission.StillDrone(Mission.Ahead(40), 1);
+			g.Do("frames 2");
+			Assert.Equal(first.MyTrans, me.primaryTarget);
+			g.Do("press T", "frames 2");
+			Assert.Equal(second.MyTrans, me.primaryTarget);
+			Vector3 marker = Game.Find<TargetIndicator>().transform.position;
+			Assert.InRange(marker.x, 0.05f, 0.95f);
+			string said = g.Do("press Mouse0", "frames 150", "show");
+			Assert.Equal(4, me.MissileCount);
+			Assert.True(second.isDeath);
+			Assert.Contains("Enemy ship destroyed! 10 credits bounty!", said);
+			Assert.Equal(10f, MotherShip.PCShip.Credits);
+		}
+	}
+
+	[Fact]
+	public void ACraterMissileDigsACraterAndExplodes()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			TerrainData data = Game.Find<Terrain>().terrainData;
+			float[,] before = data.GetHeights(0, 0, 513, 513);
+			me.FlightStabilizer = false;
+			me.MyTrans.rotation = Quaternion.Euler(60, 0, 0);
+			Mission.UnlockFire(g);
+			g.Do("press Alpha2", "frames 2", "press Alpha2", "frames 2");
+			Assert.Equal(Ship.SecondaryWeaponType.CraterMissile, me.SecondaryWeapon);
+			Assert.Equal("CraterMissile", Game.Find<WeaponIcon>().guiTexture.texture.name);
+			g.Do("press Mouse0");
+			int explosions = 0;
+			for (int i = 0; i < 60 && explosions < 4; i++)
+			{
+				g.Do("frames 5");
+				explosions = Count<TimedPoolable>(t => t.name.StartsWith("FakeExplosion"));
+			}
+			Assert.True(explosions >= 4);
+			float[,] after = data.GetHeights(0, 0, 513, 513);
+			int deepest = Enumerable.Range(0, 513 * 513).OrderBy(i => after[i / 513, i % 513] - before[i / 513, i % 513]).First();
+			Assert.True(after[deepest / 513, deepest % 513] < before[deepest / 513, deepest % 513]);
+			Vector3 above = new Vector3(deepest % 513 * 8000 / 512f, 1000, deepest / 513 * 8000 / 512f);
+			RaycastHit hit;
+			Physics.Raycast(above, Vector3.down, out hit, 2000, 1 << 9);
+			Assert.True(hit.point.y < before[deepest / 513, deepest % 513] * 600 - 1, before[deepest / 513, deepest % 513] * 600 + " " + after[deepest / 513, deepest % 513] * 600 + " " + hit.point);
+		}
+	}
+
+	[Fact]
+	public void PickupsFillTheHoldUpToItsWeightAndTheRestIsRefused()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			Vector3 at = me.MyTrans.position;
+			Pickup ore = SpawnManager.Spawn("Ore", at) as Pickup;
+			ore.Ammount = 25;
+			g.Do("frames 2");
+			Assert.Equal(25, me.Inventory["Ore"]);
+			Assert.False(ore.gameObject.activeInHierarchy);
+			Pickup uranium = SpawnManager.Spawn("Uranium", at) as Pickup;
+			uranium.Ammount = 10;
+			string said = g.Do("frames 3", "show");
+			Assert.Equal(5, me.Inventory["Uranium"]);
+			Assert.Equal(5, uranium.Ammount);
+			Assert.Contains("Cargo hold full!", said);
+			Assert.Contains("Can't pick Uranium - cargo hold full!", said);
+			g.Do("frames 260");
+			Pickup missiles = SpawnManager.Spawn("Missile", me.MyTrans.position) as Pickup;
+			missiles.Ammount = 3;
+			Assert.Contains("Can't pick missiles, missile capacity on max!", g.Do("frames 2", "show"));
+			me.MissileCount = 1;
+			g.Do("frames 2");
+			Assert.Equal(4, me.MissileCount);
+			me.MyDamager.HitPoints = 50;
+			SpawnManager.Spawn("Health", me.MyTrans.position);
+			g.Do("frames 2");
+			Assert.Equal(200, me.MyDamager.HitPoints);
+			SpawnManager.Spawn("Upgrade", me.MyTrans.position);
+			Assert.Contains("Picked new upgrade!", g.Do("frames 2", "show"));
+			Assert.Equal(1, me.Upgrades.UpgradeCount);
+		}
+	}
+}
