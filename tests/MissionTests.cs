@@ -193,4 +193,144 @@ public class MissionTests
 			Assert.Equal(1, me.Upgrades.UpgradeCount);
 		}
 	}
+
+	[Fact]
+	public void EnemyDronesAttackDodgeRespawnAtTheirBaseAndExplodeWithoutIt()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			me.MyDamager.Invincible = true;
+			AIController ai = Game.FindAll<AIController>().First(a => a.MyBase is EnemyBase);
+			ai.MyShip.MyTrans.position = me.MyTrans.position - me.MyTrans.forward * 250;
+			g.Do("frames 400");
+			Assert.True(me.MyDamager.HitPoints < 200);
+			EnemyBase other = Game.FindAll<EnemyBase>().First(b => b != ai.MyBase);
+			ai.MyShip.MyTrans.position = other.MyTrans.position + new Vector3(0, 30, 60);
+			g.Do("frames 2");
+			Assert.True(ai.Dodging);
+			ai.MyShip.MyDamager.OnDamage(1000, me);
+			Assert.Contains("Poor enemy just died....", g.Do("frames 1", "show"));
+			Assert.Contains("Radar detects new enemy!", g.Do("frames 1510", "show"));
+			Assert.False(ai.MyShip.isDeath);
+			Assert.True((ai.MyShip.MyTrans.position - ai.MyBase.MyTrans.position).magnitude < 100);
+			ai.MyBase.MyDamager.OnDamage(1e6f, null);
+			ai.MyShip.MyDamager.OnDamage(1000, null);
+			g.Do("frames 1510");
+			Assert.True(ai == null);
+		}
+	}
+
+	[Fact]
+	public void TurretsShootHostilesAndDestroyedOnesAreRebuilt()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			me.MyDamager.Invincible = true;
+			EnemyBase b = Game.FindAll<EnemyBase>().First();
+			me.MyTrans.position = b.MyTrans.position + new Vector3(0, 40, 120);
+			bool turretShot = false;
+			for (int i = 0; i < 30 && !turretShot; i++)
+			{
+				g.Do("frames 5");
+				turretShot = Game.FindAll<Gunshot>().Any(s => s.Shooter is Turret && s.Shooter.transform.root == b.transform);
+			}
+			Assert.True(turretShot);
+			g.Do("frames 100");
+			Assert.True(me.MyDamager.HitPoints < 200);
+			MotherShip mother = MotherShip.PCShip;
+			Assert.Equal(8, mother.WorkingTurrets);
+			mother.GetComponentsInChildren<TurretMount>()[0].MyTurret.MyDamager.OnDamage(1e6f, null);
+			g.Do("frames 2");
+			Assert.Equal(7, mother.WorkingTurrets);
+			g.Do("frames 1520");
+			Assert.Equal(8, mother.WorkingTurrets);
+		}
+	}
+
+	[Fact]
+	public void KillsPayBountiesAndDropLootArmorLowersDamageAndDronesHeal()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			EnemyBase b = Game.FindAll<EnemyBase>().First();
+			int pickups = Count<Pickup>(p => true);
+			b.MyDamager.OnDamage(1e6f, me);
+			Assert.Contains("Enemy base destroyed! 100 credits bounty!", g.Do("frames 1", "show"));
+			Assert.True(Count<Pickup>(p => p.PickupID == "Ore") > 0 && Count<Pickup>(p => true) > pickups + 2);
+			MotherShip enemy = SpawnManager.Spawn("MotherShip", new Vector3(4000, 900, 4000), Quaternion.identity) as MotherShip;
+			g.Do("frames 50");
+			enemy.MyDamager.OnDamage(1e7f, me);
+			string said = g.Do("frames 1", "show");
+			Assert.Contains("ENEMY MOTHERSHIP WAS DESTROYED!!!", said);
+			Assert.Contains("Enemy mothership destroyed! 1000 credits bounty!", said);
+			Assert.Equal(1100f, MotherShip.PCShip.Credits);
+			Assert.False(enemy.rigidbody.isKinematic);
+			me.Upgrades["Ship_Armor"] = 2;
+			me.MyDamager.OnDamage(10, null);
+			Assert.Equal(192, me.MyDamager.HitPoints);
+			g.Do("frames 10");
+			Assert.True(me.MyDamager.DamageSmoke.emissionRate > 0);
+			g.Do("frames 300");
+			Assert.True(me.MyDamager.HitPoints > 192);
+		}
+	}
+
+	[Fact]
+	public void ThePlayerRespawnsForOreAndUraniumUntilItCannotPay()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			MotherShip mother = MotherShip.PCShip;
+			mother.OreCount = 200;
+			mother.UranCount = 15;
+			me.MyDamager.OnDamage(1000, null);
+			Assert.Contains("You have died... respawn in 10", g.Do("frames 1", "show"));
+			Assert.Contains("GUIText InfoText: Respawning in 9", g.Screen());
+			Assert.Contains("You have been respawned", g.Do("frames 510", "show"));
+			Assert.False(me.isDeath);
+			Assert.Equal(0, mother.OreCount);
+			Assert.Equal(5, mother.UranCount);
+			Assert.True((me.MyTrans.position - mother.MyTrans.position).magnitude < 100);
+			me.MyDamager.OnDamage(1000, null);
+			Assert.Contains("GUIText InfoText: GAME OVER!", g.Do("frames 510", "show"));
+			Assert.Contains("GAME OVER!!!", g.Do("press Tab", "show"));
+			Assert.Contains("Level 1", g.Do("click RESTART", "show"));
+			Assert.False(Mission.Player.isDeath);
+			MotherShip.PCShip.MyDamager.OnDamage(1e7f, null);
+			Assert.Contains("YOUR MOTHERSHIP WAS DESTROYED!!!!", g.Do("frames 1", "show"));
+			Assert.True(ShipController.Instance.gameOver);
+		}
+	}
+
+	[Fact]
+	public void TheMothershipFollowsMovesAndHoldsAtItsAltitude()
+	{
+		using (Game g = Mission.Start())
+		{
+			MotherShip mother = MotherShip.PCShip;
+			Ship me = Mission.Player;
+			Assert.Contains("MotherShip holding position", g.Do("press Tab", "show"));
+			g.Do("click Follow player's drone", "click BACK");
+			Assert.Equal(MotherShip.MSControl.FollowPlayer, mother.ControlType);
+			mother.MyTrans.rotation = Quaternion.Euler(0, 180, 0);
+			me.MyTrans.position = mother.MyTrans.position + new Vector3(0, 0, 1000);
+			float distance = (me.MyTrans.position - mother.MyTrans.position).magnitude;
+			float charge = mother.MainEngineCharge;
+			g.Do("frames 1500");
+			Assert.True((me.MyTrans.position - mother.MyTrans.position).magnitude < distance - 30);
+			Assert.True(mother.MainEngineCharge > charge);
+			RaycastHit ground;
+			Physics.Raycast(mother.MyTrans.position + new Vector3(0, -45, 0), Vector3.down, out ground, 1000, 1 << 9);
+			Assert.InRange(mother.MyTrans.position.y - ground.point.y, 40, 65);
+			g.Do("press Tab", "click Move to this location");
+			Assert.Equal(MotherShip.MSControl.FollowLocation, mother.ControlType);
+			Assert.Equal(me.MyTrans.position, mother.targetVector);
+			g.Do("click Hold position");
+			Assert.Equal(MotherShip.MSControl.HoldPosition, mother.ControlType);
+		}
+	}
 }
