@@ -333,4 +333,131 @@ public class MissionTests
 			Assert.Equal(MotherShip.MSControl.HoldPosition, mother.ControlType);
 		}
 	}
+
+	[Fact]
+	public void TheInGameMenuPausesAndEachChoiceAsksFirst()
+	{
+		using (Game g = Mission.Start())
+		{
+			string menu = g.Do("press Escape", "show");
+			Assert.Contains("button: Restart level", menu);
+			Assert.Equal(0, Time.timeScale);
+			Assert.Contains("OpenURL", g.Do("click Go to game homepage"));
+			Assert.Contains("BASIC SHIP CONTROL:", g.Do("click Player's guide", "show"));
+			g.Do("click Close");
+			Assert.Equal(1, Time.timeScale);
+			g.Do("press Escape", "click Settings", "click Show FPS", "click Close", "press Escape");
+			Assert.False(PCCamera.ShowFPS);
+			Assert.Contains("CONTROLS", g.Do("click Controls", "show"));
+			g.Do("click Cancel", "press Escape", "click Restart level");
+			Assert.Contains("Are you sure you want to restart the level?", g.Screen());
+			g.Do("click CANCEL", "click Back");
+			Assert.Equal(1, Time.timeScale);
+			Ship first = Mission.Player;
+			g.Do("press Escape", "click Restart level", "click OK");
+			Assert.True(first == null && Mission.Player != null);
+			g.Do("press Escape", "click Quit", "click OK");
+			Assert.True(g.Host.Finished);
+		}
+		using (Game g = Mission.Start())
+			Assert.Contains("PARKED ON THE ORBITAL STATION", g.Do("press Escape", "click Load saved game (back to orbit)", "click OK", "show"));
+	}
+
+	[Fact]
+	public void TheInventoryAwayFromTheMothershipShowsCargoUpgradesAndOrders()
+	{
+		using (Game g = Mission.Start())
+		{
+			Mission.Player.PickItem("Ore", 7);
+			string inventory = g.Do("press Tab", "show");
+			Assert.Contains("label: INVENTORY", inventory);
+			Assert.Contains("Cargo hold: 7 of 30 filled", inventory);
+			Assert.Contains("label: 7 of Ore", inventory);
+			Assert.Contains("label: Engine 1", inventory);
+			Assert.Contains("Current missiles: 5 of 5", inventory);
+			Assert.Contains("button: Follow player's drone", inventory);
+			Assert.DoesNotContain("INVENTORY", g.Do("click BACK", "show"));
+		}
+	}
+
+	static int After(string screen, string label)
+	{
+		string line = screen.Split('\n').First(l => l.Contains(label));
+		return int.Parse(line.Substring(1, line.IndexOf(']') - 1)) + 1;
+	}
+
+	[Fact]
+	public void DockedTheMothershipRepairsUnloadsUpgradesArmsAndReturnsToOrbit()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			MotherShip mother = MotherShip.PCShip;
+			me.MyTrans.position = mother.MyTrans.position + new Vector3(0, 0, 100);
+			Assert.Contains("You are now in the range of the ship!", g.Do("frames 2", "show"));
+			mother.MyDamager.OnDamage(300, null);
+			me.MyDamager.OnDamage(50, null);
+			me.PickItem("Ore", 20);
+			g.Do("press Tab", "click Repair 100 hitpoint for 100 ore");
+			Assert.Equal(400, mother.OreCount);
+			g.Do("click Unload all to mothership", "click Repair 50 hitpoint for 50 ore");
+			Assert.Equal(370, mother.OreCount);
+			Assert.Equal(0, me.totalWeight);
+			Assert.Equal(200, me.MyDamager.HitPoints);
+			string upgrades = g.Do("click Fighter upgrades", "show");
+			Assert.Contains("Upgrade for 100 of Ore,10 of Uranium", upgrades);
+			g.Do("click " + After(upgrades, "Engine Level 1"));
+			Assert.Equal(2, me.Upgrades["Ship_Engine"]);
+			Assert.Equal(270, mother.OreCount);
+			me.MissileCount = 2;
+			g.Do("frames 1", "click Buy 3 missiles for 15 ore and 3 uranium");
+			Assert.Equal(5, me.MissileCount);
+			mother.GetComponentsInChildren<TurretMount>()[1].MyTurret.MyDamager.OnDamage(1e6f, null);
+			string ms = g.Do("click BACK", "click MotherShip upgrades", "show");
+			Assert.Contains("Mothership has 7 of 8 operational turrets", ms);
+			Assert.Contains("label: Mothership armor 1", ms);
+			g.Do("click Build one turret for 50 ore", "click BACK");
+			Assert.Equal(8, mother.WorkingTurrets);
+			mother.UranCount += 150;
+			int uranium = mother.UranCount;
+			float hp = mother.MyDamager.HitPoints;
+			string docked = g.Do("frames 1", "show");
+			Assert.Contains("You have enough resources for 1 respawns", docked);
+			g.Do("click " + After(docked, "Main engines charged to"));
+			Assert.Equal(2, Application.loadedLevel);
+			Assert.Contains("UPG:Ship_Engine:2", PlayerPrefs.GetString("PCDRONE"));
+			MotherShip.MotherShipSaveData saved = new MotherShip.MotherShipSaveData(PlayerPrefs.GetString("MOTHERSHIP"));
+			Assert.Equal(hp, saved.HP, 0);
+			Assert.True(hp < 9900);
+			Assert.True(uranium - 90 > saved.Inventory["Uranium"]);
+		}
+	}
+
+	[Fact]
+	public void TheHudShowsHealthWeaponAmmoRangeMarkerFpsAndMessages()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			me.MyDamager.OnDamage(100, null);
+			System.Threading.Thread.Sleep(150);
+			string hud = g.Do("frames 10", "show");
+			Assert.Contains("GUITexture HealthBar: width 150", hud);
+			Assert.Contains("GUITexture WeaponIcon: width 64 texture Blaster", hud);
+			Assert.Contains("GUIText WeaponIcon: 999", hud);
+			Assert.Contains("label: FPS: ", hud);
+			Assert.DoesNotContain("GUITexture MSRangeHUD", hud);
+			me.MyTrans.rotation = Quaternion.LookRotation(me.MyTrans.position - MotherShip.PCShipPos);
+			hud = g.Do("frames 2", "show");
+			Assert.True(hud.Contains("MotherShipMarker colour RGBA(0.500, 0.500, 0.500, 0.500) at (0.1, 0.5"), hud);
+			me.MyTrans.position = MotherShip.PCShipPos + new Vector3(0, 0, 100);
+			hud = g.Do("frames 2", "show");
+			Assert.Contains("GUITexture MSRangeHUD: width 64 texture InRange", hud);
+			Assert.Contains("label: You are now in the range of the ship! Press TAB to access the inventory!", hud);
+			AudioSource camera = Camera.main.GetComponent<AudioSource>();
+			SpawnManager.Spawn("Ore", me.MyTrans.position);
+			g.Do("frames 2");
+			Assert.True(camera.isPlaying && camera.clip.name == "Pickup");
+		}
+	}
 }
