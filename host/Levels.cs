@@ -106,9 +106,10 @@ public static class Levels
 		return go;
 	}
 
-	static void Mount(GameObject owner, Vector3 local)
+	static void Mount(GameObject owner, Vector3 local, bool autoSpawn = true)
 	{
 		TurretMount m = New("TurretMount", owner.transform, local).AddComponent<TurretMount>();
+		m.AutoSpawn = autoSpawn;
 		m.VerticalLimitUp = 90;
 		m.VerticalLimitDown = 20;
 	}
@@ -151,7 +152,8 @@ public static class Levels
 		Body(go, false, true);
 		Damage(go, 10000);
 		Sphere(go, 40, false);
-		for (int i = 0; i < 8; i++) Mount(go, Quaternion.Euler(0, i * 45, 0) * new Vector3(0, 0, 46));
+		// the player's mothership builds the turrets its save keeps (MotherShip.LoadData), the enemy's all of them
+		for (int i = 0; i < 8; i++) Mount(go, Quaternion.Euler(0, i * 45, 0) * new Vector3(0, 0, 46), !player);
 		MotherShip ms = go.AddComponent<MotherShip>();
 		ms.IsPCShip = player;
 		ms.StartingSide = side;

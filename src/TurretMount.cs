@@ -61,7 +61,7 @@ public class TurretMount : MonoBehaviour
 		{
 			SpawnTurret();
 		}
-		else
+		else if (myTurret != null)
 		{
 			SetTurret();
 		}

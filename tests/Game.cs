@@ -15,6 +15,7 @@ public class Game : IDisposable
 
 	public Game(string prefs = null, bool web = false)
 	{
+		LevelGenerator.Settings = new LevelGenerator.GeneratorSettings();
 		Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "sc-test-" + Guid.NewGuid().ToString("N") + ".prefs");
 		Host = new Host(output, Prefs, web, 7);
 	}
