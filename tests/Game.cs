@@ -12,12 +12,15 @@ public class Game : IDisposable
 	readonly StringWriter output = new StringWriter();
 	public readonly string Prefs;
 	public Host Host;
+	/// <summary>What the start printed.</summary>
+	public readonly string Started;
 
 	public Game(string prefs = null, bool web = false)
 	{
 		LevelGenerator.Settings = new LevelGenerator.GeneratorSettings();
 		Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "sc-test-" + Guid.NewGuid().ToString("N") + ".prefs");
 		Host = new Host(output, Prefs, web, 7);
+		Started = output.ToString();
 	}
 
 	/// <summary>Runs the commands; returns what they printed.</summary>
