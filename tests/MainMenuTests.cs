@@ -81,11 +81,17 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void HomepageOpensTheUrlAndQuitEnds()
+	public void HomepageOpensTheUrl()
+	{
+		using (Game g = new Game())
+			Assert.Contains("OpenURL: " + CubeMaster.HomePageURL, g.Do("click Go to game homepage"));
+	}
+
+	[Fact]
+	public void QuitEndsTheGameAndSavesThePrefs()
 	{
 		using (Game g = new Game())
 		{
-			Assert.Contains("OpenURL: " + CubeMaster.HomePageURL, g.Do("click Go to game homepage"));
 			g.Do("click Quit");
 			Assert.True(g.Host.Finished);
 			Assert.True(File.Exists(g.Prefs));

@@ -15,7 +15,8 @@ public class MissionTests
 			float[,] h = data.GetHeights(0, 0, data.heightmapWidth, data.heightmapHeight);
 			Assert.True(h.Cast<float>().Max() - h.Cast<float>().Min() > 0.1f);
 			float[,,] a = data.GetAlphamaps(0, 0, data.alphamapWidth, data.alphamapHeight);
-			for (int layer = 2; layer < 4; layer++)
+			Assert.Equal(4, data.alphamapLayers);
+			foreach (int layer in new[] { 0, 2, 3 })
 				Assert.Contains(Enumerable.Range(0, 512 * 512), i => a[i / 512, i % 512, layer] > 0.5f);
 			int bases = Count<EnemyBase>(b => true);
 			Assert.InRange(bases, LevelGenerator.Settings.minBases, LevelGenerator.Settings.maxBases);
