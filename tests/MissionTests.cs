@@ -108,7 +108,7 @@ public class MissionTests
 		using (Game g = Mission.Start())
 		{
 			Ship me = Mission.Player;
-			Ship first = Mission.StillDrone(Mission.Ahead(80) + me.MyTrans.right * 20, 0);
+			Ship first = Mission.StillDrone(Mission.Ahead(80) + (me.MyTrans.rotation * Vector3.right) * 20, 0);
 			Mission.UnlockFire(g);
 			g.Do("press Alpha2", "frames 2");
 			Assert.Equal(first.MyTrans, me.primaryTarget);

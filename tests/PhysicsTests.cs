@@ -87,7 +87,7 @@ public class PhysicsTests
 			Assert.Equal(0.5f, p.x, 3);
 			Assert.Equal(0.5f, p.y, 3);
 			Assert.Equal(80f, p.z, 2);
-			Assert.True(Camera.main.WorldToViewportPoint(cam.position + cam.forward * 80 + cam.right * 10).x > 0.5f);
+			Assert.True(Camera.main.WorldToViewportPoint(cam.position + cam.forward * 80 + (cam.rotation * Vector3.right) * 10).x > 0.5f);
 		}
 	}
 }

@@ -12,12 +12,10 @@ namespace UnityEngine
 		public static float timeScale = 1;
 		public static float fixedDeltaTime = 0.02f;
 		public static float deltaTime { get; private set; }
-		public static float time { get; private set; }
-		public static int frameCount { get; private set; }
 		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
-		internal static void Reset() { timeScale = 1; time = 0; frameCount = 0; }
-		internal static void BeginFrame() { deltaTime = fixedDeltaTime * timeScale; time += deltaTime; frameCount++; }
+		internal static void Reset() { timeScale = 1; }
+		internal static void BeginFrame() { deltaTime = fixedDeltaTime * timeScale; }
 	}
 
 	public enum KeyCode

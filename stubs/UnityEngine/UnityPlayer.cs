@@ -162,7 +162,7 @@ namespace UnityEngine
 				if (c is MonoBehaviour && !c.destroyed) Call((MonoBehaviour)c, name, arg);
 		}
 
-		static void Broadcast(string name, bool needStart)
+		static void Broadcast(string name)
 		{
 			foreach (GameObject go in scene.ToArray())
 			{
@@ -182,16 +182,16 @@ namespace UnityEngine
 		{
 			Time.BeginFrame();
 			Input.BeginFrame();
-			Broadcast(null, true);
+			Broadcast(null);
 			if (Time.timeScale > 0)
 			{
-				Broadcast("FixedUpdate", true);
+				Broadcast("FixedUpdate");
 				Physics.Step(Time.fixedDeltaTime);
 			}
-			Broadcast("Update", true);
-			Broadcast("LateUpdate", true);
+			Broadcast("Update");
+			Broadcast("LateUpdate");
 			GUI.BeginFrame();
-			Broadcast("OnGUI", true);
+			Broadcast("OnGUI");
 			GUI.EndFrame();
 			Input.EndFrame();
 			EndOfFrame();
