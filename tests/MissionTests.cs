@@ -269,6 +269,10 @@ public class MissionTests
 			Assert.Contains("Enemy mothership destroyed! 1000 credits bounty!", said);
 			Assert.Equal(1100f, MotherShip.PCShip.Credits);
 			Assert.False(enemy.rigidbody.isKinematic);
+			g.Do("frames 600");
+			RaycastHit ground;
+			Physics.Raycast(enemy.MyTrans.position + Vector3.up * 100, Vector3.down, out ground, 1000, 1 << 9);
+			Assert.Equal(ground.point.y + 40, enemy.MyTrans.position.y, 0);
 			me.Upgrades["Ship_Armor"] = 2;
 			me.MyDamager.OnDamage(10, null);
 			Assert.Equal(192, me.MyDamager.HitPoints);
