@@ -209,13 +209,15 @@ namespace UnityEngine
 			List<Collider> all = Active();
 			List<SphereCollider> trig = new List<SphereCollider>(), solid = new List<SphereCollider>();
 			foreach (Collider c in all) if (c is SphereCollider) (c.isTrigger ? trig : solid).Add((SphereCollider)c);
+			Vector3[] centers = solid.ConvertAll(s => s.WorldCenter).ToArray();
+			bool[] bodies = solid.ConvertAll(s => s.attachedRigidbody != null).ToArray();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			foreach (SphereCollider t in trig)
 			{
 				Vector3 tc = t.WorldCenter;
-				Rigidbody tr = t.attachedRigidbody;
-				foreach (SphereCollider s in solid)
-					if ((tr != null || s.attachedRigidbody != null) && (s.WorldCenter - tc).magnitude < s.radius + t.radius) now.Add((t, s));
+				bool tr = t.attachedRigidbody != null;
+				for (int i = 0; i < solid.Count; i++)
+					if ((tr || bodies[i]) && (centers[i] - tc).magnitude < solid[i].radius + t.radius) now.Add((t, solid[i]));
 			}
 			foreach ((Collider, Collider) p in now) Touch(p, triggers.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
 			foreach ((Collider, Collider) p in triggers) if (!now.Contains(p)) Touch(p, "OnTriggerExit");
