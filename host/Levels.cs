@@ -212,7 +212,8 @@ public static class Levels
 			Shot("GunShot", false, 150, 0), Shot("HomingMissile", false, 30, 2500), Shot("CraterMissile", true, 80, 0),
 			Timed("Explosion", 1, true), Timed("FakeExplosion", 1), Timed("Sparks", 0.5f),
 			TurretPrefab(), BasePrefab(), Drone("AIShip", null, Vector3.zero, false), enemyMotherShip,
-			PickupPrefab("Ore"), PickupPrefab("Uranium"), PickupPrefab("Upgrade"), PickupPrefab("Missile"), PickupPrefab("Health")
+			PickupPrefab("Ore"), PickupPrefab("Uranium"), PickupPrefab("Upgrade"), PickupPrefab("Missile"), PickupPrefab("Health"),
+			PickupPrefab("Credits")
 		};
 		UnityPlayer.AssetMode = false;
 		return prefabs;

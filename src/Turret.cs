@@ -160,6 +160,7 @@ public class Turret : SpaceActor
 	public override void Spawn ()
 	{
 		base.Spawn();
+		isDeath = false;
 		if (MyDamager != null)
 		{
 			MyDamager.HitPoints = MyDamager.MaxHitPoints;

@@ -251,6 +251,25 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void ARebuiltTurretIsSeenByTheEnemiesAndCanBeDestroyedAgain()
+	{
+		using (Game g = Mission.Start())
+		{
+			MotherShip mother = MotherShip.PCShip;
+			TurretMount mount = mother.GetComponentsInChildren<TurretMount>()[0];
+			mount.MyTurret.MyDamager.OnDamage(1e6f, null);
+			g.Do("frames 1520");
+			Turret rebuilt = mount.MyTurret;
+			Assert.Equal(8, mother.WorkingTurrets);
+			Assert.Equal(8, g.Do("press Space").Split('\n').Count(l => l.Contains("Actor Turret(Clone) Side Blue")));
+			rebuilt.MyDamager.OnDamage(1e6f, null);
+			g.Do("frames 2");
+			Assert.Equal(7, mother.WorkingTurrets);
+			Assert.False(mount.IsAlive);
+		}
+	}
+
+	[Fact]
 	public void KillsPayBountiesAndDropLootArmorLowersDamageAndDronesHeal()
 	{
 		using (Game g = Mission.Start())
@@ -308,6 +327,23 @@ public class MissionTests
 			MotherShip.PCShip.MyDamager.OnDamage(1e7f, null);
 			Assert.Contains("YOUR MOTHERSHIP WAS DESTROYED!!!!", g.Do("frames 1", "show"));
 			Assert.True(ShipController.Instance.gameOver);
+		}
+	}
+
+	[Fact]
+	public void TheMothershipDestroyedWithCreditsDropsThemAndEndsTheGame()
+	{
+		using (Game g = Mission.Start())
+		{
+			MotherShip.PCShip.Credits = 10;
+			MotherShip.PCShip.MyDamager.OnDamage(1e7f, null);
+			Assert.Contains("YOUR MOTHERSHIP WAS DESTROYED!!!!", g.Do("frames 1", "show"));
+			Assert.Equal(1000, Game.FindAll<Pickup>().Where(p => p.PickupID == "Credits").Sum(p => p.Ammount));
+			Assert.Contains("GUIText InfoText: GAME OVER!", g.Do("frames 2", "show"));
+			string menu = g.Do("press Tab", "show");
+			Assert.Contains("GAME OVER!!!", menu);
+			Assert.Contains("button: RESTART", menu);
+			Assert.Contains("button: Quit", menu);
 		}
 	}
 
