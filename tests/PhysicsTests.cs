@@ -90,4 +90,29 @@ public class PhysicsTests
 			Assert.True(Camera.main.WorldToViewportPoint(cam.position + cam.forward * 80 + (cam.rotation * Vector3.right) * 10).x > 0.5f);
 		}
 	}
+
+	class Contacts : MonoBehaviour { public int Count; void OnCollisionEnter(Collision c) { Count++; } }
+
+	[Fact]
+	public void ADroneHeldAgainstTheMothershipStaysOutsideAndSlidesAlongIt()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			Transform mother = MotherShip.PCShip.MyTrans;
+			MotherShip.PCShip.enabled = false; // holds still: no altitude keeping
+			Contacts contacts = mother.gameObject.AddComponent<Contacts>();
+			me.MyTrans.position = mother.position + Quaternion.Euler(0, 22.5f, 0) * new Vector3(20, 0, 100);
+			me.MyTrans.rotation = Quaternion.Euler(0, 202.5f, 0);
+			Vector3 start = me.MyTrans.position;
+			g.Do("hold W");
+			for (int i = 0; i < 40; i++)
+			{
+				g.Do("frames 10");
+				Assert.True((me.MyTrans.position - mother.position).magnitude >= 45 - 0.01f);
+			}
+			Assert.Equal(1, contacts.Count);
+			Assert.True((me.MyTrans.position - start).magnitude > 60);
+		}
+	}
 }

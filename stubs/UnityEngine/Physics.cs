@@ -73,9 +73,10 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>(), triggers = new HashSet<(Collider, Collider)>();
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>(), triggers = new HashSet<(Collider, Collider)>(), inside = new HashSet<(Collider, Collider)>();
+		static HashSet<Rigidbody> stepped = new HashSet<Rigidbody>();
 
-		internal static void Reset() { touching.Clear(); triggers.Clear(); }
+		internal static void Reset() { touching.Clear(); triggers.Clear(); inside.Clear(); stepped.Clear(); }
 
 		static List<Collider> Active()
 		{
@@ -139,7 +140,8 @@ namespace UnityEngine
 		internal static void Step(float dt)
 		{
 			List<Collider> colliders = Active();
-			HashSet<(Collider, Collider)> nowTouching = new HashSet<(Collider, Collider)>();
+			HashSet<(Collider, Collider)> nowTouching = new HashSet<(Collider, Collider)>(), nowInside = new HashSet<(Collider, Collider)>();
+			HashSet<Rigidbody> nowStepped = new HashSet<Rigidbody>();
 			List<KeyValuePair<Collider, Collision>> messages = new List<KeyValuePair<Collider, Collision>>();
 			foreach (Component comp in UnityPlayer.FindAll(typeof(Rigidbody)))
 			{
@@ -147,6 +149,7 @@ namespace UnityEngine
 				Vector3 dv = rb.dv, dw = rb.dw;
 				rb.dv = rb.dw = Vector3.zero;
 				if (rb.isKinematic) continue;
+				nowStepped.Add(rb);
 				rb.velocity += dv;
 				rb.angularVelocity += dw;
 				if (rb.useGravity) rb.velocity += new Vector3(0, -9.81f, 0) * dt;
@@ -185,23 +188,41 @@ namespace UnityEngine
 				{
 					float into = Vector3.Dot(rb.velocity, normal);
 					if (into < 0) rb.velocity -= normal * into;
-					if (solid)
-					{
-						nowTouching.Add((me, hitBy));
-						if (!touching.Contains((me, hitBy)))
-						{
-							Vector3 point = to - normal * r;
-							messages.Add(new KeyValuePair<Collider, Collision>(me, new Collision { collider = hitBy, contacts = new[] { new ContactPoint { point = point, normal = normal } } }));
-							messages.Add(new KeyValuePair<Collider, Collision>(hitBy, new Collision { collider = me, contacts = new[] { new ContactPoint { point = point, normal = -normal } } }));
-						}
-					}
+					if (solid) Contact(me, hitBy, to, normal, r, nowTouching, messages);
+				}
+				// a body stays outside a solid sphere, set back on its surface and sliding along it; one that came into being inside it
+				// (a shot from its muzzle) leaves it freely
+				foreach (Collider c in colliders)
+				{
+					SphereCollider s = c as SphereCollider;
+					if (!solid || s == null || s == me || s.isTrigger || c.attachedRigidbody == rb) continue;
+					Vector3 away = to - s.WorldCenter;
+					float reach = s.radius + r;
+					if (away.magnitude >= reach) continue;
+					if ((from - s.WorldCenter).magnitude < reach && (!stepped.Contains(rb) || inside.Contains((me, c)))) { nowInside.Add((me, c)); continue; }
+					Vector3 n = away.normalized;
+					to = s.WorldCenter + n * reach;
+					float into = Vector3.Dot(rb.velocity, n);
+					if (into < 0) rb.velocity -= n * into;
+					Contact(me, c, to, n, r, nowTouching, messages);
 				}
 				tr.position = to;
 			}
 			touching = nowTouching;
+			inside = nowInside;
+			stepped = nowStepped;
 			foreach (KeyValuePair<Collider, Collision> m in messages)
 				if (m.Key.gameObject.activeInHierarchy && m.Value.collider.gameObject.activeInHierarchy) UnityPlayer.Send(m.Key.gameObject, "OnCollisionEnter", m.Value);
 			Triggers();
+		}
+
+		/// <summary>A solid contact this step; OnCollisionEnter goes to both where the pair did not touch the step before.</summary>
+		static void Contact(Collider me, Collider other, Vector3 to, Vector3 normal, float r, HashSet<(Collider, Collider)> nowTouching, List<KeyValuePair<Collider, Collision>> messages)
+		{
+			if (!nowTouching.Add((me, other)) || touching.Contains((me, other))) return;
+			Vector3 point = to - normal * r;
+			messages.Add(new KeyValuePair<Collider, Collision>(me, new Collision { collider = other, contacts = new[] { new ContactPoint { point = point, normal = normal } } }));
+			messages.Add(new KeyValuePair<Collider, Collision>(other, new Collision { collider = me, contacts = new[] { new ContactPoint { point = point, normal = -normal } } }));
 		}
 
 		static void Triggers()
