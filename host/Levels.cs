@@ -201,6 +201,8 @@ public static class Levels
 		p.PickupID = name;
 		Sphere(go, 2, true);
 		Body(go, true);
+		// the reach: a child trigger whose Pickup hands its touches to the body's (Pickup.PickupBoss), big enough for a hovering drone
+		Sphere(New("Reach", go.transform), 8, true).gameObject.AddComponent<Pickup>();
 		return go;
 	}
 

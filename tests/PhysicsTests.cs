@@ -115,4 +115,25 @@ public class PhysicsTests
 			Assert.True((me.MyTrans.position - start).magnitude > 60);
 		}
 	}
+
+	[Fact]
+	public void APickupComesToRestOnTheGroundAndTheHoveringDronePicksIt()
+	{
+		using (Game g = Mission.Start())
+		{
+			Ship me = Mission.Player;
+			RaycastHit ground;
+			Physics.Raycast(Mission.Ahead(-200) + Vector3.up * 500, Vector3.down, out ground, 2000, 1 << 9);
+			Tools.SpawnItem(ground.point, "Ore", 5, 0);
+			Pickup ore = Game.FindAll<Pickup>().First(p => p.PickupID == "Ore" && p.gameObject.activeInHierarchy);
+			g.Do("frames 400");
+			Vector3 rest = ore.transform.position;
+			Assert.True(ore.rigidbody.velocity.magnitude < 0.1f);
+			Assert.True(new Vector3(rest.x - ground.point.x, 0, rest.z - ground.point.z).magnitude < 20);
+			me.MyTrans.position = rest + new Vector3(0, 30, 0);
+			g.Do("hold F", "frames 100", "release F", "frames 50");
+			Assert.Equal(5, me.Inventory["Ore"]);
+			Assert.False(ore.gameObject.activeInHierarchy);
+		}
+	}
 }

@@ -188,6 +188,9 @@ namespace UnityEngine
 				{
 					float into = Vector3.Dot(rb.velocity, normal);
 					if (into < 0) rb.velocity -= normal * into;
+					// on the terrain, friction (Unity's default 0.6) takes from the sliding speed in proportion to the push into the surface
+					Vector3 slide = rb.velocity - normal * Vector3.Dot(rb.velocity, normal);
+					if (TerrainOf(hitBy) != null && into < 0) rb.velocity -= slide * Math.Min(1, -0.6f * into / Math.Max(slide.magnitude, 1e-6f));
 					if (solid) Contact(me, hitBy, to, normal, r, nowTouching, messages);
 				}
 				// a body stays outside a solid sphere, set back on its surface and sliding along it; one that came into being inside it
