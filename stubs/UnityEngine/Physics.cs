@@ -189,22 +189,25 @@ namespace UnityEngine
 					float into = Vector3.Dot(rb.velocity, normal);
 					if (into < 0) rb.velocity -= normal * into;
 					// on the terrain, friction (Unity's default 0.6) takes from the sliding speed in proportion to the push into the surface
-					Vector3 slide = rb.velocity - normal * Vector3.Dot(rb.velocity, normal);
-					if (TerrainOf(hitBy) != null && into < 0) rb.velocity -= slide * Math.Min(1, -0.6f * into / Math.Max(slide.magnitude, 1e-6f));
+					if (TerrainOf(hitBy) != null && into < 0)
+					{
+						Vector3 slide = rb.velocity - normal * Vector3.Dot(rb.velocity, normal);
+						rb.velocity -= slide * Math.Min(1, -0.6f * into / Math.Max(slide.magnitude, 1e-6f));
+					}
 					if (solid) Contact(me, hitBy, to, normal, r, nowTouching, messages);
 				}
 				// a body stays outside a solid sphere, set back on its surface and sliding along it; one that came into being inside it
 				// (a shot from its muzzle) leaves it freely
-				foreach (Collider c in colliders)
+				if (solid) foreach (Collider c in colliders)
 				{
 					SphereCollider s = c as SphereCollider;
-					if (!solid || s == null || s == me || s.isTrigger || c.attachedRigidbody == rb) continue;
-					Vector3 away = to - s.WorldCenter;
+					if (s == null || s == me || s.isTrigger || c.attachedRigidbody == rb) continue;
+					Vector3 centre = s.WorldCenter, away = to - centre;
 					float reach = s.radius + r;
 					if (away.magnitude >= reach) continue;
-					if ((from - s.WorldCenter).magnitude < reach && (!stepped.Contains(rb) || inside.Contains((me, c)))) { nowInside.Add((me, c)); continue; }
+					if ((from - centre).magnitude < reach && (!stepped.Contains(rb) || inside.Contains((me, c)))) { nowInside.Add((me, c)); continue; }
 					Vector3 n = away.normalized;
-					to = s.WorldCenter + n * reach;
+					to = centre + n * reach;
 					float into = Vector3.Dot(rb.velocity, n);
 					if (into < 0) rb.velocity -= n * into;
 					Contact(me, c, to, n, r, nowTouching, messages);
