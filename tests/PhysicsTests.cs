@@ -40,7 +40,7 @@ public class PhysicsTests
 			Assert.Equal(1, nearHits);
 			Assert.Equal(1, midHits);
 			Assert.Equal(80, near.MyDamager.HitPoints, 1);
-			Assert.Equal(100 - 20 * 2 * 20 / 30f, mid.MyDamager.HitPoints, 1);
+			Assert.Equal(100 - 20 * 20 / 30f, mid.MyDamager.HitPoints, 1);
 			Assert.Equal(100, far.MyDamager.HitPoints);
 		}
 	}

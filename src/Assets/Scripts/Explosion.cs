@@ -41,7 +41,7 @@ public class Explosion : TimedPoolable {
 				if (targets.Contains(d)) continue;
 				float strength;
 				float dist = Vector3.Distance(pos,col.gameObject.transform.position);
-				strength = Strength*2*Distance/dist;
+				strength = Strength*Distance/dist;
 				d.OnDamage(strength,Shooter);
 				targets.Add(d);
 			}
