@@ -70,9 +70,12 @@ public class MainMenuTests
 		using (Game g = new Game())
 		{
 			g.Do("click Controls", "click W", "press G", "frames 1", "click Save and close");
+			PlayerPrefs.SetString("ControlAxisPitch up / down_Primary", "Joy1-Y");
 			Game again = g.Restart();
 			string controls = again.Do("click Controls", "show");
 			Assert.Contains("button: G", controls);
+			Assert.Contains("X | Y | 3rd | 4th | 5th | 6th = 1 (Y)", again.Do("click Joy1-Y", "show"));
+			again.Do("click Close");
 			again.Do("click G", "press H", "frames 1", "click G", "press J", "frames 1");
 			Assert.Contains("button: J", again.Screen());
 			Assert.Contains("button: G", again.Do("click Cancel", "click Controls", "show"));

@@ -169,6 +169,7 @@ public class InputManager : MonoBehaviour {
                 Smoothed = true;
             }
             else {
+                Limit = 1;
                 Smoothed = false;
             }
         }
@@ -198,13 +199,13 @@ public class InputManager : MonoBehaviour {
                 Inverted = GUILayout.Toggle(Inverted == -1, "Inverted") ? -1 : 1;
                 GUILayout.BeginHorizontal();
                 {
-                    GUILayout.Label(string.Format("Dead zone {0:00}", DeadZone));
+                    GUILayout.Label(string.Format("Dead zone {0:0.00}", DeadZone));
                     DeadZone = GUILayout.HorizontalSlider(DeadZone, 0, 0.8f);
                 }
                 GUILayout.EndHorizontal();
                 GUILayout.BeginHorizontal();
                 {
-                    GUILayout.Label(string.Format("Sensitivity {0:00}", Sensitivity));
+                    GUILayout.Label(string.Format("Sensitivity {0:0.00}", Sensitivity));
                     Sensitivity = GUILayout.HorizontalSlider(Sensitivity, 0.1f, 2);
                 }
                 GUILayout.EndHorizontal();
@@ -334,7 +335,7 @@ public class InputManager : MonoBehaviour {
             Instance.cleanChangingMenu = true;
         }
         else {
-            for (int i = 0; i < (int)KeyCode.Joystick4Button19; i++) {
+            for (int i = 0; i <= (int)KeyCode.Joystick4Button19; i++) {
                 KeyCode code = (KeyCode)i;
                 if (Input.GetKeyDown(code)) {
                     if (changingPrimary) {
@@ -369,8 +370,7 @@ public class InputManager : MonoBehaviour {
         else if (axis.StartsWith("Joy")) {
             var tmp = new string(axis[3], 1);
             joy = int.Parse(tmp) + 1;
-            tmp = new string(axis[5], 1);
-            ax = int.Parse(tmp);
+            ax = System.Array.IndexOf(AxisNames, axis.Substring(5));
         }
         var newJoy = GUILayout.SelectionGrid(joy, JoyStickNames, 6);
         if (newJoy != -1)
