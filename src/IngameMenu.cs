@@ -212,7 +212,7 @@ public class IngameMenu : MonoBehaviour {
         maxBuyCount = Mathf.Clamp(maxBuyCount, 0, 5);
         if (maxBuyCount > 0) {
 
-            int maxOre = mothership.OreCount / 10;
+            int maxOre = mothership.OreCount / 5;
             int maxUranium = mothership.UranCount / 1;
 
             maxBuyCount = Mathf.Clamp(maxBuyCount, 0, maxOre);
@@ -257,7 +257,7 @@ public class IngameMenu : MonoBehaviour {
         GUILayout.Label(string.Format("Mothership has {0} of {1} operational turrets", mothership.WorkingTurrets, mothership.TotalTurrets));
 
         if (mothership.WorkingTurrets < mothership.TotalTurrets) {
-            if (ore > 50) {
+            if (ore >= 50) {
                 if (GUILayout.Button("Build one turret for 50 ore"))
                     mothership.BuildTurret();
             }
@@ -372,6 +372,7 @@ public class IngameMenu : MonoBehaviour {
             if (count > 3) {
                 GUILayout.EndHorizontal();
                 GUILayout.BeginHorizontal();
+                count = 0;
             }
         }
 
@@ -398,6 +399,7 @@ public class IngameMenu : MonoBehaviour {
             if (count > 3) {
                 GUILayout.EndHorizontal();
                 GUILayout.BeginHorizontal();
+                count = 0;
             }
         }
 
@@ -449,6 +451,7 @@ public class IngameMenu : MonoBehaviour {
             if (count > 3) {
                 GUILayout.EndHorizontal();
                 GUILayout.BeginHorizontal();
+                count = 0;
             }
         }
 

@@ -119,6 +119,7 @@ public class MissionTests
 			Assert.Equal(second.MyTrans, me.primaryTarget);
 			Vector3 marker = Game.Find<TargetIndicator>().transform.position;
 			Assert.InRange(marker.x, 0.05f, 0.95f);
+			Assert.Equal(0.95f, TargetIndicator.TargetToScreen(Mission.Ahead(-50) + (me.MyTrans.rotation * Vector3.right) * 20).x);
 			string said = g.Do("press Mouse0", "frames 150", "show");
 			Assert.Equal(4, me.MissileCount);
 			Assert.True(second.isDeath);
@@ -311,11 +312,13 @@ public class MissionTests
 			MotherShip mother = MotherShip.PCShip;
 			mother.OreCount = 200;
 			mother.UranCount = 15;
+			me.PickItem("Ore", 20);
 			me.MyDamager.OnDamage(1000, null);
 			Assert.Contains("You have died... respawn in 10", g.Do("frames 1", "show"));
 			Assert.Contains("GUIText InfoText: Respawning in 9", g.Screen());
 			Assert.Contains("You have been respawned", g.Do("frames 510", "show"));
 			Assert.False(me.isDeath);
+			Assert.Equal(me.Inventory.Sum(i => i.Count), me.totalWeight);
 			Assert.Equal(0, mother.OreCount);
 			Assert.Equal(5, mother.UranCount);
 			Assert.True((me.MyTrans.position - mother.MyTrans.position).magnitude < 100);
@@ -453,6 +456,11 @@ public class MissionTests
 			me.MissileCount = 2;
 			g.Do("frames 1", "click Buy 3 missiles for 15 ore and 3 uranium");
 			Assert.Equal(5, me.MissileCount);
+			int ore = mother.OreCount;
+			me.MissileCount = 4;
+			mother.OreCount = 9;
+			Assert.Contains("button: Buy 1 missiles for 5 ore and 1 uranium", g.Do("frames 1", "show"));
+			mother.OreCount = ore;
 			mother.GetComponentsInChildren<TurretMount>()[1].MyTurret.MyDamager.OnDamage(1e6f, null);
 			string ms = g.Do("click BACK", "click MotherShip upgrades", "show");
 			Assert.Contains("Mothership has 7 of 8 operational turrets", ms);

@@ -20,7 +20,7 @@ public class MSDetector : MonoBehaviour
         Vector3 pos = MotherShip.PCShipPos;
         Vector3 screenpos = Camera.main.WorldToViewportPoint(pos);
         float distancetoship = Vector3.Distance(pos, ShipController.Instance.MyShip.MyTrans.position);
-        if (screenpos.z < 100f)
+        if (screenpos.z < 0f)
         {
             screenpos.x = 0.05f;
             screenpos.y = 0.5f;

@@ -48,12 +48,12 @@ public class TargetIndicator : MonoBehaviour
 		if(screenPos.z < 0)
 		{
 			//So put it on edge of screen depending on where target is
-			if(screenPos.x < 0.5)
+			if(screenPos.x > 0.5)
 				screenPos.x = 0.05f;
 			else
 				screenPos.x = 0.95f;
 
-			if(screenPos.y < 0.5)
+			if(screenPos.y > 0.5)
 				screenPos.y = 0.05f;
 			else
 				screenPos.y = 0.95f;

@@ -847,6 +847,7 @@ public class Ship : SpaceActor
 
         MyDamager.HitPoints = MyDamager.MaxHitPoints;
         this.Inventory.Clear();
+        totalWeight = 0;
 
     }
     #endregion
@@ -950,6 +951,11 @@ public class Ship : SpaceActor
         ShipSaveData ss = new ShipSaveData(save);
         MyDamager.HitPoints = ss.HP;
         Inventory = ss.Inventory;
+        totalWeight = 0;
+        foreach (var item in Inventory)
+        {
+            totalWeight += item.Count;
+        }
         MissileCount = ss.MissileCount;
         SetUpgrades(ss.Upgrades);
     }
