@@ -60,7 +60,7 @@ public class Host
 				default: output.WriteLine("commands: frames N, show, click N|TEXT, set N VALUE, press KEY, hold KEY, release KEY, mouse DX DY, send OBJECT METHOD [TEXT], quit"); break;
 			}
 		}
-		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+		catch (Exception e) when (e is FormatException || e is OverflowException || e is IndexOutOfRangeException || e is ArgumentException)
 		{
 			output.WriteLine("bad command: " + line.Trim() + " (" + e.Message + ")");
 		}

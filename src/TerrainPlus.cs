@@ -185,6 +185,18 @@ public class TerrainPlus : MonoBehaviour
 		int mX = (int)(modifyPos.x - width / 2);
 		int mZ = (int)(modifyPos.z - height / 2);
 
+		mX = Mathf.Clamp(mX, 0, amWidth);
+		mZ = Mathf.Clamp(mZ, 0, amHeight);
+
+		if (width + mX > amWidth)
+		{
+			width = amWidth - mX;
+		}
+		if (height + mZ > amHeight)
+		{
+			height = amHeight - mZ;
+		}
+
 		float[,,] samples = myTerrain.terrainData.GetAlphamaps(mX, mZ, width, height);
 
 		float cX, cZ, cDist;

@@ -45,15 +45,15 @@ public static class Tools
 
 		if (ret.x > 180f)
 		{
-			ret.x = 180f - ret.x;
+			ret.x = ret.x - 360f;
 		}
 		if (ret.y > 180f)
 		{
-			ret.y = 180f - ret.y;
+			ret.y = ret.y - 360f;
 		}
 		if (ret.z > 180f)
 		{
-			ret.z = 180f - ret.z;
+			ret.z = ret.z - 360f;
 		}
 
 		return ret;

@@ -75,6 +75,7 @@ public class TurretMount : MonoBehaviour
 		if (myTurret != null)
 		{
 			Turret temp = myTurret;
+			myTurret.OnDeathInfo -= TurretDestruction;
 			myTurret.Despawn();
 			myTurret = null;
 			IsAlive = false;

@@ -311,7 +311,7 @@ public class MotherShip : SpaceActor
 			}
 			else
 			{
-				MainEngineCharge += Time.deltaTime * engineChargingSpeed;
+				MainEngineCharge += Time.deltaTime * engineChargingSpeed / MainThrusters.Length;
 				if (MainEngineCharge > 100)
 				{
 					MainEngineCharge = 100;

@@ -13,8 +13,8 @@ public class MusicPlayer : MonoBehaviour
 		mySource = gameObject.AddComponent<AudioSource>();
 	}
 
-	protected MusicPlayer _instance;
-	public MusicPlayer Instance
+	protected static MusicPlayer _instance;
+	public static MusicPlayer Instance
 	{
 		get
 		{

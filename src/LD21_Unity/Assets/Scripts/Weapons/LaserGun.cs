@@ -43,7 +43,7 @@ public class LaserGun : MonoBehaviour {
 				
 				if (hit.collider.gameObject.CompareTag("Terrain")) {
 					
-					if (Random.Range(0f, 1f)*MiningChancePerSecond< Time.deltaTime) {
+					if (Random.Range(0f, 1f) < MiningChancePerSecond*Time.deltaTime) {
 						TerrainPlus tg = hit.collider.gameObject.GetComponent<TerrainPlus>();
 						if (tg != null) {
 							tg.MineTerrain(hit.point);
