@@ -82,8 +82,8 @@ public class AIManager : MonoBehaviour {
 			}
 			if (angle!=0) {
 				Quaternion rotTo = Quaternion.LookRotation(direction);
-				float aaa = Quaternion.Angle(rotTo,attacker.MyTrans.rotation);
-				if (aaa>angle) {
+				float angleToTarget = Quaternion.Angle(rotTo,attacker.MyTrans.rotation);
+				if (angleToTarget>angle) {
 					continue;
 				}
 

@@ -20,29 +20,29 @@ public class ShipDetector : MonoBehaviour
 
     protected void OnTriggerEnter(Collider col)
     {
-        var a = col.transform.root.gameObject;
-        if(!a.CompareTag("Ship"))
+        var other = col.transform.root.gameObject;
+        if(!other.CompareTag("Ship"))
         {
             return;
         }
-        var b = a.GetComponent<Ship>();
-        if(b != null)
+        var otherShip = other.GetComponent<Ship>();
+        if(otherShip != null)
         {
-            OnShipEnter(b);
+            OnShipEnter(otherShip);
         }
     }
 
     protected void OnTriggerExit(Collider col)
     {
-        var a = col.transform.root.gameObject;
-        if(!a.CompareTag("Ship"))
+        var other = col.transform.root.gameObject;
+        if(!other.CompareTag("Ship"))
         {
             return;
         }
-        var b = a.GetComponent<Ship>();
-        if(b != null)
+        var otherShip = other.GetComponent<Ship>();
+        if(otherShip != null)
         {
-            OnShipExit(b);
+            OnShipExit(otherShip);
         }
     }
 
