@@ -598,8 +598,6 @@ public class MotherShip : SpaceActor
 		public Dictionary<string, int> Upgrades;
 		public List<bool> Turrets;
 
-		private static Dictionary<string, int> j;
-
 		public MotherShipSaveData()
 		{
 			HP = 10000;

@@ -117,8 +117,7 @@ public class PCCamera : MonoBehaviour
 		{
 			StringBuilder sb = new StringBuilder();
 
-			var cmsg = ConsoleMessages.ToArray();
-			foreach (var item in cmsg)
+			foreach (var item in ConsoleMessages)
 			{
 				sb.AppendLine(item);
 			}

@@ -67,19 +67,19 @@ public class ShipController : MonoBehaviour
             return;
         if(AITools.IsHostile(AISide.Blue, target.MySide))
         {
-            if(target as MotherShip != null)
+            if(target is MotherShip)
             {
                 PCCamera.Message("Enemy mothership destroyed! 1000 credits bounty!");
                 MotherShip.PCShip.Credits += 1000f;
                 Stats.ReportCapitolDestruction();
             } else 
-            if(target as Ship != null)
+            if(target is Ship)
             {
                 PCCamera.Message("Enemy ship destroyed! 10 credits bounty!");
                 MotherShip.PCShip.Credits += 10f;
                 Stats.ReportDroneDestruction();
             } else
-            if(target as EnemyBase != null)
+            if(target is EnemyBase)
             {
                 PCCamera.Message("Enemy base destroyed! 100 credits bounty!");
                 MotherShip.PCShip.Credits += 100f;
@@ -311,7 +311,7 @@ public class ShipController : MonoBehaviour
 
     public static void ResetSaveData()
     {
-        var a = new Ship.ShipSaveData();
-        PlayerPrefs.SetString("PCDRONE", a.SaveData());
+        var defaultData = new Ship.ShipSaveData();
+        PlayerPrefs.SetString("PCDRONE", defaultData.SaveData());
     }
 }
