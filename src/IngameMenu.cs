@@ -273,7 +273,7 @@ public class IngameMenu : MonoBehaviour {
 
     private void Victory() {
         CloseMenu();
-		PlayerPrefs.SetFloat("SAVEDGAME", 1.2f);
+		PlayerPrefs.SetFloat("SAVEDGAME", CubeMaster.VersionFloat);
         MotherShip.PCShip.SaveData();
         ShipController.Instance.SaveData();
         PlayerPrefs.Save();

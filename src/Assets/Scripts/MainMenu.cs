@@ -26,9 +26,9 @@ public class MainMenu : MonoBehaviour
         int screenY = PlayerPrefs.GetInt("SCREENHEIGHT", 768);
         bool isFullScreen = PlayerPrefs.GetInt("FULLSCREEN", 0) == 1;
         Screen.SetResolution(screenX, screenY, isFullScreen);
-        lastVersion = PlayerPrefs.GetString("VERSION", "Screaming Cubes 1.2");
-        PlayerPrefs.SetString("VERSION", "Screaming Cubes 1.2");
-        if (lastVersion != "Screaming Cubes 1.2")
+        lastVersion = PlayerPrefs.GetString("VERSION", CubeMaster.Version);
+        PlayerPrefs.SetString("VERSION", CubeMaster.Version);
+        if (lastVersion != CubeMaster.Version)
         {
             currentMenu = mainMenuType.ChangeList;
         }
@@ -48,7 +48,7 @@ public class MainMenu : MonoBehaviour
 
     void StartNewGame()
     {
-        PlayerPrefs.SetFloat("SAVEDGAME", 1.2f);
+        PlayerPrefs.SetFloat("SAVEDGAME", CubeMaster.VersionFloat);
         MotherShip.ResetSaveData();
         ShipController.ResetSaveData();
         Application.LoadLevel(1);

@@ -9,7 +9,7 @@ public class SpaceStation : MonoBehaviour
 	private float Credits = 0;
 
 	//Shop state
-	private menuType currentMenu = 0;
+	private menuType currentMenu = menuType.Main;
 	private bool clearItems;
 	private int itCount = 0;
 	private InventoryItem msItem;
