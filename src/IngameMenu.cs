@@ -577,22 +577,22 @@ public class IngameMenu : MonoBehaviour {
 
         GUILayout.BeginHorizontal();
 
-        int temp = HUDRadar.RadarSize;
+        int radarSetting = HUDRadar.RadarSize;
 
-        if (GUILayout.Button("Radar Size: " + temp)) {
-            temp++;
-            if (temp == 4)
-                temp = 1;
-            HUDRadar.RadarSize = temp;
+        if (GUILayout.Button("Radar Size: " + radarSetting)) {
+            radarSetting++;
+            if (radarSetting == 4)
+                radarSetting = 1;
+            HUDRadar.RadarSize = radarSetting;
         }
 
-        temp = HUDRadar.RadarRangeType;
+        radarSetting = HUDRadar.RadarRangeType;
 
         if (GUILayout.Button("Radar range: " + HUDRadar.RadarRange)) {
-            temp++;
-            if (temp == 4)
-                temp = 1;
-            HUDRadar.RadarRangeType = temp;
+            radarSetting++;
+            if (radarSetting == 4)
+                radarSetting = 1;
+            HUDRadar.RadarRangeType = radarSetting;
         }
 
         GUILayout.EndHorizontal();

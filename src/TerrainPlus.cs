@@ -275,8 +275,8 @@ public class TerrainPlus : MonoBehaviour
 	/// <param name="height">Height.</param>
 	protected Vector3 GetTerrainPos (Vector3 pos, float width, float height)
 	{
-		Vector3 temp = pos - myTrans.position;
-		return new Vector3((width * temp.x) / myTerrain.terrainData.size.x, 0, (height * temp.z) / myTerrain.terrainData.size.z);
+		Vector3 localPos = pos - myTrans.position;
+		return new Vector3((width * localPos.x) / myTerrain.terrainData.size.x, 0, (height * localPos.z) / myTerrain.terrainData.size.z);
 	}
 	
 	#region generation

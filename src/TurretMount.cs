@@ -74,14 +74,14 @@ public class TurretMount : MonoBehaviour
 	{
 		if (myTurret != null)
 		{
-			Turret temp = myTurret;
+			Turret despawnedTurret = myTurret;
 			myTurret.OnDeathInfo -= TurretDestruction;
 			myTurret.Despawn();
 			myTurret = null;
 			IsAlive = false;
 			if (OnTurretDestroyed != null)
 			{
-				OnTurretDestroyed(this, temp);
+				OnTurretDestroyed(this, despawnedTurret);
 			}
 		}
 	}
@@ -122,15 +122,15 @@ public class TurretMount : MonoBehaviour
 	}
 	void TurretDestroyedInfo (SpaceActor actor)
 	{
-		Turret temp = actor as Turret;
-		if (temp == null)
+		Turret turret = actor as Turret;
+		if (turret == null)
 		{
 			Debug.LogError("Turretmoun received turret destroyed info, but not from the turret!", this);
 			return;
 		}
 		else
 		{
-			if (temp != myTurret)
+			if (turret != myTurret)
 			{
 				Debug.LogError("Turretmount received turret destroyed info from different turret!", this);
 				return;

@@ -422,9 +422,9 @@ public class SpaceStation : MonoBehaviour
 		upgValue = MotherShipSave.Upgrades[upg];
 		maxValue = UpgradeManager.GetMaxLevel(upg);
 
-		Inventory i = UpgradeManager.GetUpgradeCost(upg, upgValue);
+		Inventory cost = UpgradeManager.GetUpgradeCost(upg, upgValue);
 		
-		if(i == null)
+		if(cost == null)
 		{
 			//Max level
 			upgPrice = 0;
@@ -432,8 +432,8 @@ public class SpaceStation : MonoBehaviour
 		else
 		{
 			//Don't need anything but price
-			upgPrice = i["Credits"];
-			if(upgPrice == 0 || i.Count > 1)
+			upgPrice = cost["Credits"];
+			if(upgPrice == 0 || cost.Count > 1)
 				Debug.LogError("Wrong upgrade data for " + upg);
 		}
 	}
