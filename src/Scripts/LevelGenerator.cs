@@ -154,8 +154,7 @@ public class LevelGenerator : MonoBehaviour {
                 Vector3 p = new Vector3(x, 10000, y);
                 p.y = GetHeight(p) + 50;            //50 from height
                 Quaternion q = Quaternion.Euler(0, Random.Range(0f, 360f), 0);
-                Ship s = SpawnManager.Spawn("AIShip", p, q) as Ship;
-                return s;
+                return SpawnManager.Spawn("AIShip", p, q) as Ship;
             }
         }
         return null;

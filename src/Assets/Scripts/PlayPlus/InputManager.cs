@@ -368,8 +368,7 @@ public class InputManager : MonoBehaviour {
                 ax = 2;
         }
         else if (axis.StartsWith("Joy")) {
-            var tmp = new string(axis[3], 1);
-            joy = int.Parse(tmp) + 1;
+            joy = int.Parse(new string(axis[3], 1)) + 1;
             ax = System.Array.IndexOf(AxisNames, axis.Substring(5));
         }
         var newJoy = GUILayout.SelectionGrid(joy, JoyStickNames, 6);

@@ -63,8 +63,6 @@ public class SpawnManager : MonoBehaviour
 
         ObjectPool pool = Instance.Pools[item];
 
-        IPoolable poolObject = pool.Spawn(position, rotation);
-		
-        return poolObject;
+        return pool.Spawn(position, rotation);
     }
 }
